@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LaserScript : MonoBehaviour
+{
+
+    public LaserScript() { }
+    /// <summary>
+    /// Destroys the whole GameObject, not just this component, at the end of the frame.
+    /// </summary>
+    public void DestroyLaser()
+    {
+        Destroy(gameObject);
+    }
+}
