@@ -49,10 +49,10 @@ public class LocalizationUpdateComponentText : MonoBehaviour
             // next child.
             try
             {
-                string appendText = GetText(UpgradesGrid.GetChild(0).name, UpgradesProbabilityDictionary);
+                string appendText = GetText(UpgradesGrid.GetChild(i).name, UpgradesProbabilityDictionary);
                 if (!string.IsNullOrEmpty(appendText))
                     UpgradesGrid.GetChild(i).GetComponent<UpgradeScript>().TextProbability = appendText;
-                appendText = GetText(UpgradesGrid.GetChild(0).name, UpgradesIncreaseDictionary);
+                appendText = GetText(UpgradesGrid.GetChild(i).name, UpgradesIncreaseDictionary);
                 if (!string.IsNullOrEmpty(appendText))
                     UpgradesGrid.GetChild(i).GetComponent<UpgradeScript>().TextIncrease = appendText;
             }

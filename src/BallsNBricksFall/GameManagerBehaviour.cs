@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Analytics;
-using StagedGUI;
 using UnityEngine.UI;
 using UnityEngine.SocialPlatforms.GameCenter;
 using System.Xml.Schema;
@@ -230,7 +229,7 @@ namespace BallsNBricksFall
                 _brickProbability = RemoteSettings.GetFloat("BrickProbability", _brickProbability);
                 _triangleProbability = RemoteSettings.GetFloat("TriangleProbability", _triangleProbability);
                 _notBrickProbabilty = RemoteSettings.GetFloat("NotBrickProbability", _notBrickProbabilty);
-                _startEmptyProbability = RemoteSettings.GetFloat("EmptyProbability", _emptyProbabilty);
+                _startEmptyProbability = RemoteSettings.GetFloat("EmptyProbability", _startEmptyProbability);
 
                 _startColorStep = RemoteSettings.GetInt("ColorStep", _startColorStep);
 
@@ -369,7 +368,7 @@ namespace BallsNBricksFall
         /// Drops a clip when the same clip name played less than 0.05 s ago. Update advances the
         /// timers, and it does not run while paused.
         /// </summary>
-        public static void PlayOneShot(AudioClip clip, float value)
+        public static void PlayOneShot(AudioClip clip, float value = 1f)
         {
             float time;
 
@@ -1172,6 +1171,7 @@ namespace BallsNBricksFall
 
         private void SubscribeToUIManager()
         {
+            UIManager.PlayButtonClicked.AddListener(OnPlayButtonClicked);
             UIManager.MainMenuButtonClicked.AddListener(OnMainMenuButtonClicked);
             UIManager.ReplayButtonClicked.AddListener(OnReplayButtonClicked);
             UIManager.RateButtonClicked.AddListener(OnRateButtonClicked);

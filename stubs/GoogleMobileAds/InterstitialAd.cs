@@ -1,0 +1,69 @@
+// Stand-in for the Google Mobile Ads SDK's full-screen ad (InterstitialAd, namespace
+// GoogleMobileAds.Api): plain replacement, no network. Showing a loaded one prints
+// `[ads] interstitial` to standard output; the user closes it at once.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public class InterstitialAd
+    {
+        private bool _loading;
+        private bool _loaded;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+#pragma warning disable CS0067 // loads never fail and the ad is closed at once, never clicked
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+#pragma warning restore CS0067
+
+        /// <summary>The unit matters only to a real ad server; none is asked here.</summary>
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        /// <summary>Loads an ad; it is ready from the next frame.</summary>
+        public void LoadAd(AdRequest request)
+        {
+            if (_loading || _loaded)
+            {
+                return;
+            }
+            _loading = true;
+            AdLoader.Queue(() =>
+            {
+                _loading = false;
+                _loaded = true;
+                if (OnAdLoaded != null)
+                {
+                    OnAdLoaded(this, EventArgs.Empty);
+                }
+            });
+        }
+
+        public bool IsLoaded()
+        {
+            return _loaded;
+        }
+
+        /// <summary>Shows the loaded ad, which is then used up: the next one needs a new load.</summary>
+        public void Show()
+        {
+            if (!_loaded)
+            {
+                return;
+            }
+            _loaded = false;
+            Console.WriteLine("[ads] interstitial");
+            if (OnAdOpening != null)
+            {
+                OnAdOpening(this, EventArgs.Empty);
+            }
+            if (OnAdClosed != null)
+            {
+                OnAdClosed(this, EventArgs.Empty);
+            }
+        }
+    }
+}
