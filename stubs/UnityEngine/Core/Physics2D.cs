@@ -46,6 +46,9 @@ namespace UnityEngine
         private const int DefaultMask = ~(1 << IgnoreRaycastLayer);
         private static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
+        /// <summary>The project's setting: whether a ray that starts inside a box hits it.</summary>
+        public static bool queriesStartInColliders = true;
+
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
             return Raycast(origin, direction, float.PositiveInfinity, DefaultMask);
@@ -95,6 +98,10 @@ namespace UnityEngine
             hit = new RaycastHit2D { collider = c };
             if (o.x > r.xMin && o.x < r.xMax && o.y > r.yMin && o.y < r.yMax)
             {
+                if (!queriesStartInColliders)
+                {
+                    return false;
+                }
                 // A ray that starts inside a box hits it at once, facing back along the ray.
                 hit.point = o;
                 hit.normal = d * -1f;
@@ -194,6 +201,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             touching.Clear();
+            queriesStartInColliders = true;
         }
     }
 }
