@@ -56,6 +56,8 @@ public static class Program
         PlayerPrefs.FilePath = prefs;
 
         Scene.Build(takeRemote);
+        // As in Unity, the first frame (every Start) runs before any input.
+        EngineHost.Step();
         Run(Console.In);
         PlayerPrefs.Save();
     }

@@ -1,7 +1,7 @@
 // Stand-in for the Play Games plugin's platform (PlayGamesPlatform, namespace GooglePlayGames):
-// plain replacement, no network. It signs the player in, keeps the best score per board and the
-// highest progress per achievement, prints `[social] ...` to standard output when one changes,
-// and its UIs print what it keeps.
+// plain replacement, no network. It signs the player in (not offline), keeps the best score per
+// board and the highest progress per achievement, prints `[social] ...` to standard output when
+// one changes, and its UIs print what it keeps.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -57,8 +57,15 @@ namespace GooglePlayGames
             get { return this; }
         }
 
+        /// <summary>Signs in, except with no internet, when it fails and the player stays signed out.</summary>
         public void Authenticate(Action<bool, string> callback)
         {
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                Console.WriteLine("[social] sign-in failed: offline");
+                callback(false, "Offline");
+                return;
+            }
             if (_signedIn)
             {
                 Log("already signed in");
