@@ -38,7 +38,6 @@ namespace UnityEngine
     {
         internal static double now;
         public static float deltaTime = 1f / 60f;
-        public static float unscaledDeltaTime = 1f / 60f;
         public static float timeScale = 1f;
 
         public static float time
@@ -261,17 +260,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines)
-            {
-                if (ReferenceEquals(co.owner, owner))
-                {
-                    co.done = true;
-                }
-            }
-        }
-
         /// <summary>Runs the coroutine to its next yield and notes when it wants to go on.</summary>
         private static void Advance(Coroutine co)
         {
@@ -330,8 +318,7 @@ namespace UnityEngine
         {
             frame++;
             inFrame = true;
-            Time.unscaledDeltaTime = 1f / 60f;
-            Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
+            Time.deltaTime = Time.timeScale / 60f;
             Time.now += Time.deltaTime;
             Input.BeginFrame();
 

@@ -42,17 +42,12 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 2;
+        private const int IgnoreRaycastLayer = 2;
         private const int DefaultMask = ~(1 << IgnoreRaycastLayer);
         private static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         /// <summary>The project's setting: whether a ray that starts inside a box hits it.</summary>
         public static bool queriesStartInColliders = true;
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return Raycast(origin, direction, float.PositiveInfinity, DefaultMask);
-        }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
         {

@@ -200,26 +200,6 @@ namespace UnityEngine
             values[key] = value;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            values[key] = value;
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            values[key] = value;
-        }
-
         public static bool HasKey(string key)
         {
             return values.ContainsKey(key);
@@ -228,11 +208,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
         }
 
         public static void Save()
