@@ -81,7 +81,7 @@ public class JobTests
         GameRun run = PlayAccepted("wait 1|tap Button_Play|wait 0.2|wait 1.2|wait 30", "--seed", "1");
 
         Assert.Contains("Screen_Start", run.Screens[2]);
-        Assert.StartsWith("screens: Panel_Game | balls: 1 |", run.Screens[3]);
+        Assert.StartsWith("screens: HUD, Panel_Game | balls: 1 |", run.Screens[3]);
         Assert.True(Number(run.Screens[3], "cells") > 0);
         Assert.Equal("1", Text(run.Screens[3], "LevelNumber"));
         Assert.Matches(@"Brick\(Clone\).*Tri\d\(Clone\)|Tri\d\(Clone\).*Brick\(Clone\)", run.Last);
@@ -185,7 +185,7 @@ public class JobTests
         Assert.Contains("[analytics] continue_ad_skipped", skipped);
         Assert.StartsWith("screens: Panel_Game, Screen_GameOver | balls: 0 |", run.Screens[5]);
         // Finished: the run goes on from row 3.
-        Assert.StartsWith("screens: Panel_Game | balls: 1 |", run.Screens[7]);
+        Assert.StartsWith("screens: HUD, Panel_Game | balls: 1 |", run.Screens[7]);
         Assert.True(Number(run.Screens[7], "Text_HudScore") >= 5);
         // The second game over of the run has no continue.
         Assert.Contains("Screen_GameOver", run.Screens[8]);
@@ -198,14 +198,14 @@ public class JobTests
     {
         GameRun run = PlayAccepted("wait 1|tap Button_Play|wait 4|tap Button_Replay|wait 2|tap Button_Pause|tap Button_Replay"
             + "|wait 4|tap Button_MainMenu|wait 1|tap Button_Play|wait 1|tap Button_Pause|tap Button_MainMenu|wait 1"
-            + "|tap Button_Settings|wait 1|tap Button_MainMenu|wait 1|tap Button_Upgrades|wait 1|tap Button_MainMenu|wait 1", DestroyRun);
+            + "|tap Button_Settings|wait 1|tap Button_MainMenu|wait 1|tap Button_Upgrades|wait 1|tap Button_MainMenu|wait 1|tap Button_Pause", DestroyRun);
 
         const string Menu = "screens: Screen_Start, Panel_Game |";
         Assert.Contains("Screen_GameOver", run.Screens[2]);
-        Assert.StartsWith("screens: Panel_Game | balls: 1 |", run.Screens[4]);
+        Assert.StartsWith("screens: HUD, Panel_Game | balls: 1 |", run.Screens[4]);
         Assert.Contains("Screen_Pause", run.Screens[5]);
         Assert.Equal("2", Text(run.Screens[5], "Text_HudScore"));
-        Assert.StartsWith("screens: Panel_Game | balls: 1 |", run.Screens[6]);
+        Assert.StartsWith("screens: HUD, Panel_Game | balls: 1 |", run.Screens[6]);
         Assert.Equal("1", Text(run.Screens[6], "Text_HudScore"));
         Assert.Contains("Screen_GameOver", run.Screens[7]);
         Assert.StartsWith(Menu, run.Screens[9]);
@@ -214,7 +214,9 @@ public class JobTests
         Assert.Contains("Screen_Settings", run.Screens[16]);
         Assert.StartsWith(Menu, run.Screens[18]);
         Assert.Contains("Screen_Upgrades", run.Screens[20]);
+        // The pause button is on the HUD, which the menus hide.
         Assert.StartsWith(Menu, run.Last);
+        Assert.Contains("> tap Button_Pause\nno button Button_Pause", run.Output);
     }
 
     [Fact]

@@ -419,6 +419,20 @@ public class RuleTests : InProcessTest
     }
 
     [Fact]
+    public void ReplayFromPause_AfterALongRunShowsTheHudAndKeepsTheFirstRows()
+    {
+        GameManagerBehaviour gm = BuildScene();
+        gm.OnPlayButtonClicked();
+        Wait(30);
+        gm.UIManager.OnPauseButton();
+        Wait(1);
+        gm.UIManager.OnReplayButton();
+        Wait(0.1f);
+        Assert.True(gm.UIManager.IsHUDActive());
+        Assert.Contains(Field<List<Transform>>(gm, "cells"), c => c != null);
+    }
+
+    [Fact]
     public void AddCoin_TellsItsListenersWhenABallEntersThenGoes()
     {
         GameObject coin = Make("Coin", 0, 0);

@@ -469,6 +469,7 @@ namespace BallsNBricksFall
             GameIsOn = false;
             Ball.Gravity = Ball.DefaultGravity;
             _cameraTransform.position = new Vector3(0,0,-10);
+            _screenRect = GetScreenRect();
 
             // Iterates backwards so RemoveAt does not skip entries. Entries already destroyed
             // compare equal to null, are skipped and stay in the list.
@@ -1088,7 +1089,6 @@ namespace BallsNBricksFall
             UIManager.SetHUDCoins(Utils.GetCoins());
             UIManager.SetHUDBestScore(Utils.GetBestScore());
             UIManager.DisplayHUD(true);
-            UIManager.DisplayHUD(false);
             if(from == 0)
                 Utils.AddDamage(-Utils.GetDamage());
 
