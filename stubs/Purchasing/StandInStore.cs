@@ -11,8 +11,8 @@ namespace UnityEngine.Purchasing
         private static readonly HashSet<string> s_Owned = new HashSet<string>();
 
         /// <summary>
-        /// Host and tests only (not in real Unity IAP): the player owns productId from now on, so the
-        /// next set-up or restore finds it. Nothing else makes a product owned.
+        /// Only a test calls it (not in real Unity IAP): the player owns productId from now on, so
+        /// the next set-up or restore finds it. Nothing else makes a product owned.
         /// </summary>
         public static void MarkOwned(string productId)
         {

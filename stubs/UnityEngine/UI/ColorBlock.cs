@@ -4,26 +4,26 @@ namespace UnityEngine.UI
 {
     public struct ColorBlock
     {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
+        public Color normalColor { get; private set; }
+        public Color highlightedColor { get; private set; }
+        public Color pressedColor { get; private set; }
+        public Color disabledColor { get; private set; }
+        public float colorMultiplier { get; private set; }
+        public float fadeDuration { get; private set; }
 
-        /// <summary>White when normal, greyer when highlighted or pressed, half-transparent grey when disabled.</summary>
+        /// <summary>The stand-in's own choice: white, but a half-transparent grey when disabled; no fade.</summary>
         public static ColorBlock defaultColorBlock
         {
             get
             {
                 return new ColorBlock
                 {
-                    normalColor = new Color32(255, 255, 255, 255),
-                    highlightedColor = new Color32(245, 245, 245, 255),
-                    pressedColor = new Color32(200, 200, 200, 255),
-                    disabledColor = new Color32(200, 200, 200, 128),
+                    normalColor = Color.white,
+                    highlightedColor = Color.white,
+                    pressedColor = Color.white,
+                    disabledColor = new Color(0.5f, 0.5f, 0.5f, 0.5f),
                     colorMultiplier = 1f,
-                    fadeDuration = 0.1f
+                    fadeDuration = 0f
                 };
             }
         }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UI Selectable (UnityEngine.UI), the base of buttons and toggles:
 // plain replacement, no pointer events. Its state is Normal or Disabled (from interactable), and
-// with a ColorTint transition its target graphic takes that state's colour.
+// its target graphic takes that state's colour.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -13,20 +13,20 @@ namespace UnityEngine.UI
             ColorTint
         }
 
+        /// <summary>The states a subclass tints for; the stand-in itself uses Normal and Disabled.</summary>
         protected enum SelectionState
         {
             Normal,
             Highlighted,
             Pressed,
-            Selected,
             Disabled
         }
 
-        private bool m_Interactable = true;
+        private bool _interactable = true;
 
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public ColorBlock colors { get; } = ColorBlock.defaultColorBlock;
 
-        public Transition transition { get; set; } = Transition.ColorTint;
+        public Transition transition { get; } = Transition.ColorTint;
 
         public Graphic targetGraphic { get; set; }
 
@@ -35,50 +35,32 @@ namespace UnityEngine.UI
         {
             get
             {
-                return m_Interactable;
+                return _interactable;
             }
             set
             {
-                m_Interactable = value;
-                DoStateTransition(CurrentState(), false);
+                _interactable = value;
+                DoStateTransition(State(), true);
             }
         }
 
         protected virtual void OnEnable()
         {
-            DoStateTransition(CurrentState(), true);
+            DoStateTransition(State(), true);
         }
 
-        private SelectionState CurrentState()
+        private SelectionState State()
         {
-            return m_Interactable ? SelectionState.Normal : SelectionState.Disabled;
+            return _interactable ? SelectionState.Normal : SelectionState.Disabled;
         }
 
-        /// <summary>Tints targetGraphic with the state's colour; nothing while the object is inactive.</summary>
+        /// <summary>Gives targetGraphic the state's colour while the object is live.</summary>
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
-            if (!gameObject.activeInHierarchy || transition != Transition.ColorTint || targetGraphic == null)
+            if (gameObject.activeInHierarchy && targetGraphic != null)
             {
-                return;
+                targetGraphic.color = state == SelectionState.Disabled ? colors.disabledColor : colors.normalColor;
             }
-
-            Color tint;
-            switch (state)
-            {
-                case SelectionState.Highlighted:
-                    tint = colors.highlightedColor;
-                    break;
-                case SelectionState.Pressed:
-                    tint = colors.pressedColor;
-                    break;
-                case SelectionState.Disabled:
-                    tint = colors.disabledColor;
-                    break;
-                default:
-                    tint = colors.normalColor;
-                    break;
-            }
-            targetGraphic.CrossFadeColor(tint * colors.colorMultiplier, instant ? 0f : colors.fadeDuration, true, true);
         }
     }
 }
