@@ -58,11 +58,6 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
         }
     }
 
-    public void OnInitializeFailed(InitializationFailureReason error)
-    {
-        Debug.LogWarning("Store initialization failed: " + error);
-    }
-
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         if (e.purchasedProduct.definition.id == AdOffProductId)
@@ -70,10 +65,5 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
             GameManagerBehaviour.TurnAdOff(true);
         }
         return PurchaseProcessingResult.Complete;
-    }
-
-    public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
-    {
-        Debug.LogWarning("Purchase of " + product.definition.id + " failed: " + failureReason);
     }
 }

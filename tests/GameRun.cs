@@ -40,7 +40,7 @@ internal sealed class GameRun
         string file = Path.Combine(dir, "prefs.txt");
         if (values.Length > 0)
         {
-            File.WriteAllLines(file, values.Split(' ').Select(v => v.Replace("=", "\ti\t")));
+            File.WriteAllLines(file, values.Split(' ').Select(v => v.Replace("=", "\t")));
         }
         return file;
     }
@@ -98,6 +98,6 @@ internal sealed class GameRun
     public static int? Pref(string prefs, string key)
     {
         string line = File.ReadAllLines(prefs).FirstOrDefault(l => l.StartsWith(key + "\t"));
-        return line == null ? null : int.Parse(line.Split('\t')[2]);
+        return line == null ? null : int.Parse(line.Split('\t')[1]);
     }
 }

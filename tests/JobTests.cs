@@ -356,11 +356,17 @@ public class JobTests
     [Fact]
     public void Job21_OfflineTheButtonsSignInAgainInsteadOfOpeningTheUi()
     {
-        GameRun run = Play(NewPrefs(Accepted), "wait 1|tap Button_Leaderboard|wait 1|tap Button_Achievements", "--offline");
+        GameRun run = Play(NewPrefs(Accepted), "wait 1|tap Button_Leaderboard|wait 1|tap Button_Achievements|wait 1"
+            + "|tap Button_Upgrades|wait 1|tap Button_RewardForAd|tap Button_MainMenu|wait 1|tap Button_Play|wait 4", DestroyRun.Append("--offline").ToArray());
 
         Assert.Equal(3, Regex.Matches(run.Output, Regex.Escape("[social] sign-in failed")).Count);
         Assert.DoesNotContain("[social] leaderboards", run.Output);
         Assert.DoesNotContain("[social] achievements", run.Output);
+        // Offline no ad loads or is ready: no banner, no daily reward, no continue at game over.
+        Assert.DoesNotContain("[ads] banner shown", run.Output);
+        Assert.Contains("no button Button_RewardForAd", run.Output);
+        Assert.StartsWith("screens: Panel_Game, Screen_GameOver |", run.Last);
+        Assert.Null(Text(run.Last, "Text_Continue"));
     }
 
     [Fact]

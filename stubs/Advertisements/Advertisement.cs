@@ -1,5 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): plain replacement, no network. A shown
-// video prints `[ads] <placement>` to standard output and ends as the host said beforehand.
+// video prints `[ads] <placement>` to standard output and ends as the host said beforehand;
+// offline none is ready.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -18,29 +19,24 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        /// <summary>Host only: whether a video is ready to show (default true).</summary>
-        public static bool Ready { get; set; } = true;
-
         /// <summary>Host only: how the next video ends (default Finished); one show uses it up.</summary>
         public static ShowResult NextResult { get; set; } = ShowResult.Finished;
 
+        /// <summary>A video is ready while the device is online.</summary>
         public static bool IsReady(string placementId)
         {
-            return Ready;
+            return Application.internetReachability != NetworkReachability.NotReachable;
         }
 
+        /// <summary>Plays the video; one that is not ready ends as Failed at once.</summary>
         public static void Show(string placementId, ShowOptions showOptions)
         {
             ShowResult result = ShowResult.Failed;
-            if (Ready)
+            if (IsReady(placementId))
             {
                 Console.WriteLine("[ads] " + placementId);
                 result = NextResult;
                 NextResult = ShowResult.Finished;
-            }
-            else
-            {
-                Debug.LogWarning("No video ready for " + placementId);
             }
             if (showOptions != null && showOptions.resultCallback != null)
             {

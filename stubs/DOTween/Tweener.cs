@@ -65,25 +65,13 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Swaps start and end: the target goes at once to where the tween would have ended and
-        /// then moves back to where it is now.
+        /// Swaps start and end of a blendable move (the only kind the game reverses): the target goes
+        /// at once to where the move would have ended and then moves back to where it is now.
         /// </summary>
         public Tweener From()
         {
-            Vector3 position = _target.position;
-            if (_axis == Blendable)
-            {
-                _target.position = position + _change;
-                _change = _change * -1f;
-            }
-            else
-            {
-                float now = GetAxis(position);
-                float from = _relative ? now + _endValue : _endValue;
-                SetAxis(from);
-                _endValue = now;
-                _relative = false;
-            }
+            _target.position = _target.position + _change;
+            _change = _change * -1f;
             return this;
         }
 

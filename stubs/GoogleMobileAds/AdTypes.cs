@@ -4,16 +4,11 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-    /// <summary>A banner's size in density-independent pixels.</summary>
+    /// <summary>A banner's size in density-independent pixels; only a real ad server reads it.</summary>
     public class AdSize
     {
-        internal readonly int Width;
-        internal readonly int Height;
-
         public AdSize(int width, int height)
         {
-            Width = width;
-            Height = height;
         }
     }
 
@@ -22,10 +17,7 @@ namespace GoogleMobileAds.Api
         Bottom
     }
 
-    /// <summary>
-    /// What a failed load reports. The stand-in's loads always succeed, so it is never raised; the
-    /// game's handlers still name it.
-    /// </summary>
+    /// <summary>What a failed load reports: a load fails while the device is offline.</summary>
     public class AdFailedToLoadEventArgs : EventArgs
     {
     }

@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK's banner (BannerView, namespace GoogleMobileAds.Api):
 // plain replacement, no network. It prints `[ads] banner shown` / `[ads] banner hidden` to
-// standard output when its visibility changes.
+// standard output when its visibility changes. Offline a load fails.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -13,16 +13,14 @@ namespace GoogleMobileAds.Api
         private bool _visible;
 
         public event EventHandler<EventArgs> OnAdLoaded;
-#pragma warning disable CS0067 // the stand-in's loads never fail; the game still subscribes
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-#pragma warning restore CS0067
 
         /// <summary>Unit, size and place matter only to a real ad server; none is asked here.</summary>
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
         }
 
-        /// <summary>Loads an ad; it arrives in the next frame and shows unless hidden.</summary>
+        /// <summary>Loads an ad; it arrives in the next frame and shows unless hidden, or fails offline.</summary>
         public void LoadAd(AdRequest request)
         {
             if (_loading)
@@ -30,9 +28,17 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loading = true;
-            AdLoader.Queue(() =>
+            AdLoader.Queue(loaded =>
             {
                 _loading = false;
+                if (!loaded)
+                {
+                    if (OnAdFailedToLoad != null)
+                    {
+                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
+                    }
+                    return;
+                }
                 _loaded = true;
                 if (OnAdLoaded != null)
                 {

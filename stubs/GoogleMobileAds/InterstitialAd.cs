@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK's full-screen ad (InterstitialAd, namespace
 // GoogleMobileAds.Api): plain replacement, no network. Showing a loaded one prints
-// `[ads] interstitial` to standard output; the user closes it at once.
+// `[ads] interstitial` to standard output; the user closes it at once. Offline a load fails.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -13,8 +13,8 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
-#pragma warning disable CS0067 // loads never fail and the ad is closed at once, never clicked
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+#pragma warning disable CS0067 // the ad is closed at once, never clicked
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 #pragma warning restore CS0067
 
@@ -23,7 +23,7 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        /// <summary>Loads an ad; it is ready from the next frame.</summary>
+        /// <summary>Loads an ad; it is ready from the next frame, or fails offline.</summary>
         public void LoadAd(AdRequest request)
         {
             if (_loading || _loaded)
@@ -31,9 +31,17 @@ namespace GoogleMobileAds.Api
                 return;
             }
             _loading = true;
-            AdLoader.Queue(() =>
+            AdLoader.Queue(loaded =>
             {
                 _loading = false;
+                if (!loaded)
+                {
+                    if (OnAdFailedToLoad != null)
+                    {
+                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
+                    }
+                    return;
+                }
                 _loaded = true;
                 if (OnAdLoaded != null)
                 {

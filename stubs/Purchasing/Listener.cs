@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP's listener side (IStoreListener, IStoreController, IExtensionProvider,
-// IGooglePlayStoreExtensions, PurchaseEventArgs and the result and reason enums; namespace
+// IGooglePlayStoreExtensions, PurchaseEventArgs and the result enum; namespace
 // UnityEngine.Purchasing): plain replacement, no store and no network.
 using System;
 
@@ -10,14 +10,8 @@ namespace UnityEngine.Purchasing
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
 
-        /// <summary>Never called by the stand-in store, whose set-up cannot fail.</summary>
-        void OnInitializeFailed(InitializationFailureReason error);
-
         /// <summary>Called for each bought or restored product.</summary>
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
-
-        /// <summary>Never called by the stand-in store, which sells nothing.</summary>
-        void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
     }
 
     public interface IStoreController
@@ -53,15 +47,5 @@ namespace UnityEngine.Purchasing
     public enum PurchaseProcessingResult
     {
         Complete
-    }
-
-    /// <summary>Why set-up failed; the stand-in store never fails, so it names no reason.</summary>
-    public enum InitializationFailureReason
-    {
-    }
-
-    /// <summary>Why a purchase failed; the stand-in store sells nothing, so it names no reason.</summary>
-    public enum PurchaseFailureReason
-    {
     }
 }

@@ -8,19 +8,14 @@ using System.Text;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult
-    {
-        Ok
-    }
-
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName)
+        public static void CustomEvent(string customEventName)
         {
-            return CustomEvent(customEventName, null);
+            CustomEvent(customEventName, null);
         }
 
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             StringBuilder line = new StringBuilder("[analytics] ").Append(customEventName);
             if (eventData != null)
@@ -32,7 +27,6 @@ namespace UnityEngine.Analytics
                 }
             }
             Console.WriteLine(line.ToString());
-            return AnalyticsResult.Ok;
         }
     }
 }

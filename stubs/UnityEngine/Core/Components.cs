@@ -12,11 +12,6 @@ namespace UnityEngine
         /// <summary>How many clips it has played.</summary>
         public int playedCount;
 
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
         /// <summary>Plays only while enabled.</summary>
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {

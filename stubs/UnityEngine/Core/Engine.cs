@@ -39,18 +39,9 @@ namespace UnityEngine
         internal static double now;
         public static float deltaTime = 1f / 60f;
         public static float timeScale = 1f;
-
-        public static float time
-        {
-            get { return (float)now; }
-        }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -60,11 +51,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -220,11 +211,7 @@ namespace UnityEngine
             }
             try
             {
-                object result = method.Invoke(target, args);
-                if (result is IEnumerator routine && target is MonoBehaviour mb)
-                {
-                    StartCoroutine(mb, routine);
-                }
+                method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {

@@ -79,11 +79,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override bool Equals(object other)
         {
             if (other == null)
@@ -116,30 +111,12 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
+        /// <summary>A live object at the scene's root; the one type callers may pass is the Transform's own (RectTransform).</summary>
         public GameObject(string name, params Type[] components)
+            : this(name, components.Length > 0 ? components[0] : typeof(Transform), true)
         {
-            this.name = name;
-            Type transformType = typeof(Transform);
-            foreach (Type t in components)
-            {
-                if (typeof(Transform).IsAssignableFrom(t))
-                {
-                    transformType = t;
-                }
-            }
-            Transform tr = (Transform)Activator.CreateInstance(transformType, true);
-            tr.gameObject = this;
-            this.components.Add(tr);
-            transform = tr;
             Engine.AddRoot(this);
             Engine.Refresh(this);
-            foreach (Type t in components)
-            {
-                if (!typeof(Transform).IsAssignableFrom(t))
-                {
-                    AddComponent(t);
-                }
-            }
         }
 
         /// <summary>Used by Instantiate: an object kept out of the life cycle until it is wired.</summary>
@@ -254,12 +231,6 @@ namespace UnityEngine
         {
             get { return gameObject.name; }
             set { gameObject.name = value; }
-        }
-
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
         }
 
         public bool CompareTag(string tag)

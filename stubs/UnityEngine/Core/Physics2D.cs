@@ -11,11 +11,10 @@ namespace UnityEngine
         internal abstract Rect Bounds();
     }
 
-    /// <summary>An axis-aligned box: centre = position + offset, size x lossyScale.</summary>
+    /// <summary>An axis-aligned box: centre = position, size x lossyScale.</summary>
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1f, 1f);
-        public Vector2 offset = Vector2.zero;
 
         internal override Rect Bounds()
         {
@@ -23,14 +22,13 @@ namespace UnityEngine
             Vector3 pos = transform.position;
             float w = size.x * Mathf.Abs(scale.x);
             float h = size.y * Mathf.Abs(scale.y);
-            return new Rect(pos.x + offset.x - w / 2f, pos.y + offset.y - h / 2f, w, h);
+            return new Rect(pos.x - w / 2f, pos.y - h / 2f, w, h);
         }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public Vector2 normal;
         public float distance;
 
@@ -98,7 +96,6 @@ namespace UnityEngine
                     return false;
                 }
                 // A ray that starts inside a box hits it at once, facing back along the ray.
-                hit.point = o;
                 hit.normal = d * -1f;
                 return true;
             }
@@ -126,7 +123,6 @@ namespace UnityEngine
                 return false;
             }
             hit.distance = tMin;
-            hit.point = o + d * tMin;
             hit.normal = normal;
             return true;
         }

@@ -153,18 +153,18 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Saved values, kept in the file the host names (FilePath): one `key<TAB>type<TAB>value` a
-    /// line, type i, f or s. Save() writes it, and so does the program's end.
+    /// Saved whole numbers, the only kind the game stores, kept in the file the host names
+    /// (FilePath): one `key<TAB>value` a line. Save() writes it, and so does the program's end.
     /// </summary>
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private static readonly Dictionary<string, int> values = new Dictionary<string, int>();
         private static string _filePath;
         private static bool _saveOnExit;
 
+        /// <summary>The file the values are read from now and saved to.</summary>
         public static string FilePath
         {
-            get { return _filePath; }
             set
             {
                 _filePath = value;
@@ -174,11 +174,9 @@ namespace UnityEngine
                     foreach (string line in File.ReadAllLines(value))
                     {
                         string[] parts = line.Split('\t');
-                        if (parts.Length == 3)
+                        if (parts.Length == 2)
                         {
-                            values[parts[0]] = parts[1] == "i" ? int.Parse(parts[2], CultureInfo.InvariantCulture)
-                                : parts[1] == "f" ? float.Parse(parts[2], CultureInfo.InvariantCulture)
-                                : (object)parts[2];
+                            values[parts[0]] = int.Parse(parts[1], CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -192,7 +190,7 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0)
         {
-            return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+            return values.TryGetValue(key, out int v) ? v : defaultValue;
         }
 
         public static void SetInt(string key, int value)
@@ -217,10 +215,9 @@ namespace UnityEngine
                 return;
             }
             List<string> lines = new List<string>();
-            foreach (KeyValuePair<string, object> pair in values)
+            foreach (KeyValuePair<string, int> pair in values)
             {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
-                lines.Add(pair.Key + "\t" + type + "\t" + Convert.ToString(pair.Value, CultureInfo.InvariantCulture));
+                lines.Add(pair.Key + "\t" + pair.Value.ToString(CultureInfo.InvariantCulture));
             }
             string dir = Path.GetDirectoryName(Path.GetFullPath(_filePath));
             Directory.CreateDirectory(dir);

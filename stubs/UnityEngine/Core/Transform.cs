@@ -15,7 +15,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
         public Vector3 position
@@ -119,7 +118,7 @@ namespace UnityEngine
             }
         }
 
-        internal virtual void CopyFrom(Transform source)
+        internal void CopyFrom(Transform source)
         {
             localPosition = source.localPosition;
             localScale = source.localScale;
@@ -141,13 +140,5 @@ namespace UnityEngine
     {
         public Rect rect;
         public Vector2 offsetMin;
-
-        internal override void CopyFrom(Transform source)
-        {
-            base.CopyFrom(source);
-            RectTransform r = (RectTransform)source;
-            rect = r.rect;
-            offsetMin = r.offsetMin;
-        }
     }
 }

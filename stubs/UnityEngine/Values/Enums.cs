@@ -12,45 +12,19 @@ namespace UnityEngine
         LeftArrow = 276
     }
 
-    /// <summary>Languages a device may report; ToString gives the English name.</summary>
+    /// <summary>The languages the game tells apart; ToString gives the English name.</summary>
     public enum SystemLanguage
     {
-        Arabic,
         Belarusian,
-        Bulgarian,
-        Chinese,
-        Czech,
-        Danish,
-        Dutch,
         English,
-        Finnish,
-        French,
-        German,
-        Greek,
-        Hebrew,
-        Hungarian,
-        Indonesian,
-        Italian,
-        Japanese,
-        Korean,
-        Norwegian,
-        Polish,
-        Portuguese,
-        Romanian,
         Russian,
-        Spanish,
-        Swedish,
-        Thai,
-        Turkish,
         Ukrainian,
-        Vietnamese,
         Unknown
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 

@@ -14,10 +14,10 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public float x { get; set; }
-        public float y { get; set; }
-        public float width { get; set; }
-        public float height { get; set; }
+        public float x { get; }
+        public float y { get; }
+        public float width { get; }
+        public float height { get; }
 
         public float xMin { get { return x; } }
         public float yMin { get { return y; } }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
@@ -83,14 +83,9 @@ namespace UnityEngine
             return new Vector3(v.x, v.y, 0f);
         }
 
-        public bool Equals(Vector2 other)
-        {
-            return x.Equals(other.x) && y.Equals(other.y);
-        }
-
         public override bool Equals(object obj)
         {
-            return obj is Vector2 other && Equals(other);
+            return obj is Vector2 other && x.Equals(other.x) && y.Equals(other.y);
         }
 
         public override int GetHashCode()

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public float x;
         public float y;
@@ -88,32 +88,6 @@ namespace UnityEngine
         public static Vector3 operator /(Vector3 a, float d)
         {
             return new Vector3(a.x / d, a.y / d, a.z / d);
-        }
-
-        /// <summary>True when the two are closer than 1e-5, as the engine compares them.</summary>
-        public static bool operator ==(Vector3 a, Vector3 b)
-        {
-            return (a - b).magnitude < 1e-5f;
-        }
-
-        public static bool operator !=(Vector3 a, Vector3 b)
-        {
-            return !(a == b);
-        }
-
-        public bool Equals(Vector3 other)
-        {
-            return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Vector3 other && Equals(other);
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(x, y, z);
         }
     }
 }
