@@ -5,15 +5,10 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-    public class BannerView
+    public class BannerView : LoadableAd
     {
-        private bool _loading;
-        private bool _loaded;
         private bool _hidden;
         private bool _visible;
-
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         /// <summary>Unit, size and place matter only to a real ad server; none is asked here.</summary>
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
@@ -23,29 +18,7 @@ namespace GoogleMobileAds.Api
         /// <summary>Loads an ad; it arrives in the next frame and shows unless hidden, or fails offline.</summary>
         public void LoadAd(AdRequest request)
         {
-            if (_loading)
-            {
-                return;
-            }
-            _loading = true;
-            AdLoader.Queue(loaded =>
-            {
-                _loading = false;
-                if (!loaded)
-                {
-                    if (OnAdFailedToLoad != null)
-                    {
-                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
-                    }
-                    return;
-                }
-                _loaded = true;
-                if (OnAdLoaded != null)
-                {
-                    OnAdLoaded(this, EventArgs.Empty);
-                }
-                UpdateVisibility();
-            });
+            Load(UpdateVisibility);
         }
 
         public void Show()

@@ -5,15 +5,10 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-    public class InterstitialAd
+    public class InterstitialAd : LoadableAd
     {
-        private bool _loading;
-        private bool _loaded;
-
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 #pragma warning disable CS0067 // the ad is closed at once, never clicked
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 #pragma warning restore CS0067
@@ -26,28 +21,10 @@ namespace GoogleMobileAds.Api
         /// <summary>Loads an ad; it is ready from the next frame, or fails offline.</summary>
         public void LoadAd(AdRequest request)
         {
-            if (_loading || _loaded)
+            if (!_loaded)
             {
-                return;
+                Load(null);
             }
-            _loading = true;
-            AdLoader.Queue(loaded =>
-            {
-                _loading = false;
-                if (!loaded)
-                {
-                    if (OnAdFailedToLoad != null)
-                    {
-                        OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
-                    }
-                    return;
-                }
-                _loaded = true;
-                if (OnAdLoaded != null)
-                {
-                    OnAdLoaded(this, EventArgs.Empty);
-                }
-            });
         }
 
         public bool IsLoaded()
