@@ -149,10 +149,12 @@ public static class Program
         }
     }
 
-    /// <summary>The first live one called name under the canvas.</summary>
+    /// <summary>The first live one called name on the screen on top: the canvas's last live child that has live controls.</summary>
     private static T Find<T>(string name) where T : Selectable
     {
-        return Scene.CanvasRoot.GetComponentsInChildren<T>().FirstOrDefault(s => s.name == name && s.isActiveAndEnabled);
+        Transform top = Enumerable.Range(0, Scene.CanvasRoot.childCount).Select(i => Scene.CanvasRoot.GetChild(i))
+            .LastOrDefault(c => c.GetComponentsInChildren<Selectable>().Any(s => s.isActiveAndEnabled));
+        return top == null ? null : top.GetComponentsInChildren<T>().FirstOrDefault(s => s.name == name && s.isActiveAndEnabled);
     }
 
     /// <summary>The screen in one line: the canvas's live children, the balls, the cells and every live text.</summary>

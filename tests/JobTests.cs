@@ -29,15 +29,16 @@ public class JobTests
     public void Job02_PolicyGoButtonFollowsReadToggleAndLeadsToTutorial()
     {
         string prefs = NewPrefs();
-        GameRun run = Play(prefs, "wait 0.5|tap Button_GoToGame|toggle Toggle_PolicyRead|toggle Toggle_PolicyRead"
+        GameRun run = Play(prefs, "wait 0.5|tap Button_Play|tap Button_GoToGame|toggle Toggle_PolicyRead|toggle Toggle_PolicyRead"
             + "|tap Button_GoToGame|tap Button_PolicyLink|toggle Toggle_PolicyRead|tap Button_GoToGame|wait 2");
 
         string[] byToggle = run.Output.Split("> toggle");
         Assert.Contains("Screen_Policy", run.Screens[0]);
+        Assert.Contains("> tap Button_Play\nno button Button_Play\nscreens: Screen_Start, Panel_Game, Screen_Policy |", run.Output);
         Assert.Contains("no button Button_GoToGame", byToggle[0]);
         Assert.Contains("no button Button_GoToGame", byToggle[2]);
         Assert.Contains("[url] https://privacy-policy.example/document", run.Output);
-        Assert.StartsWith("screens: Screen_Start, Panel_Game, Screen_Tutorial |", run.Screens[7]);
+        Assert.StartsWith("screens: Screen_Start, Panel_Game, Screen_Tutorial |", run.Screens[8]);
         Assert.DoesNotContain("[ads] banner shown", run.Output);
         Assert.Equal(1, Pref(prefs, "Policy"));
     }
