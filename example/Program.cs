@@ -152,23 +152,21 @@ public static class Program
     /// <summary>The first live one called name on the screen on top: the canvas's last live child that has live controls.</summary>
     private static T Find<T>(string name) where T : Selectable
     {
-        Transform top = Enumerable.Range(0, Scene.CanvasRoot.childCount).Select(i => Scene.CanvasRoot.GetChild(i))
-            .LastOrDefault(c => c.GetComponentsInChildren<Selectable>().Any(s => s.isActiveAndEnabled));
+        Transform top = LiveScreens().LastOrDefault(c => c.GetComponentsInChildren<Selectable>().Any(s => s.isActiveAndEnabled));
         return top == null ? null : top.GetComponentsInChildren<T>().FirstOrDefault(s => s.name == name && s.isActiveAndEnabled);
+    }
+
+    /// <summary>The canvas's live children, in order.</summary>
+    private static IEnumerable<Transform> LiveScreens()
+    {
+        return Enumerable.Range(0, Scene.CanvasRoot.childCount).Select(i => Scene.CanvasRoot.GetChild(i))
+            .Where(c => c.gameObject.activeSelf);
     }
 
     /// <summary>The screen in one line: the canvas's live children, the balls, the cells and every live text.</summary>
     public static string Describe()
     {
-        List<string> screens = new List<string>();
-        for (int i = 0; i < Scene.CanvasRoot.childCount; i++)
-        {
-            Transform child = Scene.CanvasRoot.GetChild(i);
-            if (child.gameObject.activeSelf)
-            {
-                screens.Add(child.name);
-            }
-        }
+        IEnumerable<string> screens = LiveScreens().Select(c => c.name);
         List<Tracked> live = Tracked.Live.Where(t => t != null).ToList();
         IEnumerable<string> texts = Scene.CanvasRoot.GetComponentsInChildren<Text>().Select(t => (t.name, t.text))
             .Concat(live.SelectMany(t => t.GetComponentsInChildren<TextMesh>()).Select(t => (t.name, t.text)))
