@@ -140,7 +140,7 @@ public class Ball : MonoBehaviour {
         _toLowestVector = LowestBall.transform.position - transform.position;
         _relativeSpeed = Direction - LowestBall.Direction;
         if (_toLowestVector.magnitude > 1) {
-            RaycastHit2D hit2D = Physics2D.Raycast(transform.position, _toLowestVector.normalized, _toLowestVector.magnitude);
+            RaycastHit2D hit2D = Physics2D.Raycast(transform.position, _toLowestVector.normalized, _toLowestVector.magnitude, -257);
             if (hit2D) {
                 if (hit2D.collider.CompareTag(Constants.HITABLE_TAG)) return;
             }

@@ -433,6 +433,32 @@ public class RuleTests : InProcessTest
     }
 
     [Fact]
+    public void PullToTheLowestBall_NoneThroughABrickBetween()
+    {
+        // The balls' own colliders are on layer 8, which their rays leave out.
+        Ball MakeBall(float y)
+        {
+            GameObject go = Make("Ball", 0, y);
+            go.layer = 8;
+            go.AddComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.3f);
+            return go.AddComponent<Ball>();
+        }
+        Ball lowest = MakeBall(-2);
+        Ball upper = MakeBall(2);
+        Cell brick = MakeCell(0, 0, 5);
+        EngineHost.Step();
+        upper.Direction = lowest.Direction = Vector2.zero;
+        upper.CalculateToLowestVector(lowest);
+        Assert.Equal(0f, upper.Direction.y);
+
+        Object.Destroy(brick.gameObject);
+        EngineHost.Step();
+        upper.Direction = lowest.Direction = Vector2.zero;
+        upper.CalculateToLowestVector(lowest);
+        Assert.True(upper.Direction.y < 0);
+    }
+
+    [Fact]
     public void AddCoin_TellsItsListenersWhenABallEntersThenGoes()
     {
         GameObject coin = Make("Coin", 0, 0);
