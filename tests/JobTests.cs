@@ -248,6 +248,12 @@ public class JobTests
         int saved = Number(Play(prefs, "wait 1|tap Button_Play|wait 15|background 0.1", "--seed", "1").Last, "Text_HudScore");
         Assert.Equal(saved, Pref(prefs, "CurrentScore"));
         Assert.Equal(saved - 8 + 1, Number(Play(prefs, "wait 1|tap Button_Play|wait 0.6", "--seed", "1").Last, "Text_HudScore"));
+
+        // Resumed at row 52 the run is at level 2, as a fresh run is there, and level 3 comes at row 55.
+        GameRun resumed = Play(NewPrefs(Accepted + " CurrentScore=60"), "wait 1|tap Button_Play|wait 1.2|wait 4", "--seed", "1");
+        Assert.Equal("2", Text(resumed.Screens[2], "LevelNumber"));
+        Assert.True(Number(resumed.Last, "Text_HudScore") >= 55);
+        Assert.Equal("3", Text(resumed.Last, "LevelNumber"));
     }
 
     [Fact]

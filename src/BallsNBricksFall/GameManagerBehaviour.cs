@@ -1114,7 +1114,7 @@ namespace BallsNBricksFall
             {
                  UpgradeDifficulty();
                  nTurn++;
-                 if (currentMaxCellCount >= cellColors.Length * _colorStep)
+                 if (currentMaxCellCount - startMaxCellCount >= cellColors.Length * _colorStep)
                  {
                     
                     NextLevel();
@@ -1148,7 +1148,7 @@ namespace BallsNBricksFall
             }
             nextLevelParent = Instantiate(nextLevelPrefab);
             nextLevelParent.transform.SetParent(_gridContainer);
-            nextLevelParent.GetComponentsInChildren<TextMesh>()[1].text = (nTurn / ((cellColors.Length * _colorStep) - startMaxCellCount) + 1).ToString();
+            nextLevelParent.GetComponentsInChildren<TextMesh>()[1].text = _currentLevel.ToString();
             nextLevelParent.transform.localPosition = new Vector3((ColumnCount / 2f - stepX * (float)0.6) * stepX + _cameraTransform.position.x, (GetPositionFromModel(0, RowCount / 2).y));
         }
 
