@@ -419,17 +419,23 @@ public class RuleTests : InProcessTest
     }
 
     [Fact]
-    public void ReplayFromPause_AfterALongRunShowsTheHudAndKeepsTheFirstRows()
+    public void ReplayFromPause_AfterALongRunShowsTheHudKeepsTheFirstRowsAndStartsAfresh()
     {
         GameManagerBehaviour gm = BuildScene();
         gm.OnPlayButtonClicked();
         Wait(30);
+        gm.Booster_OnCollision(null, null);
         gm.UIManager.OnPauseButton();
         Wait(1);
         gm.UIManager.OnReplayButton();
         Wait(0.1f);
         Assert.True(gm.UIManager.IsHUDActive());
         Assert.Contains(Field<List<Transform>>(gm, "cells"), c => c != null);
+        // Neither the level-up nor the booster of the cleared run carries into the new one, after
+        // the booster's 4 s and its one more second.
+        Wait(6);
+        Assert.Equal(0.3f, Field<float>(gm, "_maxSpeedChange"));
+        Assert.Equal(Ball.DefaultGravity, Ball.Gravity);
     }
 
     [Fact]

@@ -130,6 +130,7 @@ namespace BallsNBricksFall
         private int basestartMaxCellCount = 2;
 
         [SerializeField] float _maxSpeedChange = 0.3f;
+        private float _baseMaxSpeedChange;
 
         private bool _soundOn = true;
         public static int Control;
@@ -174,6 +175,7 @@ namespace BallsNBricksFall
         public static AudioSource Audio;
 
         private bool _gameIsOn;
+        private int _runNumber;
 
         private float _downpoint;
         private int nTurn;
@@ -282,6 +284,7 @@ namespace BallsNBricksFall
             Audio.enabled = _soundOn;
             DefaultSpeed = _startDefaultSpeed;
             MaxSpeed = _startMaxSpeed;
+            _baseMaxSpeedChange = _maxSpeedChange;
             _booster = new TemporaryEffect((pickable, ball, controller) => StartCoroutine(BoosterCoroutine(controller)));
 
             _exploder = new TemporaryEffect((pickable, ball, controller) => StartCoroutine(ExplodeCoroutine(controller)));
@@ -467,6 +470,7 @@ namespace BallsNBricksFall
             
             Time.timeScale = 1;
             GameIsOn = false;
+            _runNumber++;
             Ball.Gravity = Ball.DefaultGravity;
             _cameraTransform.position = new Vector3(0,0,-10);
             _screenRect = GetScreenRect();
@@ -1101,6 +1105,7 @@ namespace BallsNBricksFall
             nTurn = 0;
             DefaultSpeed = _startDefaultSpeed;
             MaxSpeed = _startMaxSpeed;
+            _maxSpeedChange = _baseMaxSpeedChange;
             _playerPower = _startPlayerPower;
 
             RealSpeed = DefaultSpeed;
@@ -1666,10 +1671,12 @@ namespace BallsNBricksFall
 
         /// <summary>
         /// Not stackable: a pickup while this runs only resets the timer, so the multipliers apply
-        /// once. Every change made here is undone at the end.
+        /// once. Every change made here is undone at the end, but the speeds and gravity of a run
+        /// cleared meanwhile are left to the reset of the next run.
         /// </summary>
         private IEnumerator BoosterCoroutine(TemporaryEffect controller)
         {
+            int run = _runNumber;
             Ball.GravityMultiplier *= 10f;
             Ball.ContrateLimit = 0.3f;
             MaxSpeed *= 2f;
@@ -1677,7 +1684,7 @@ namespace BallsNBricksFall
             _maxSpeedChange *= 2f;
             Ball.MagnitudeMultiplier = 0.5f;
             Ball.Gravity *= 5;
-            for (; controller.Timer > 0 && GameIsOn; controller.Timer -= 1)
+            for (; controller.Timer > 0 && GameIsOn && run == _runNumber; controller.Timer -= 1)
             {
                 yield return new WaitForSeconds(1);
                 if (pause || !Ball.PickAllowed)
@@ -1693,13 +1700,17 @@ namespace BallsNBricksFall
             controller.Timer = 0;
             Ball.GravityMultiplier /= 10f;
             Ball.ContrateLimit = 0.5f;
-            MaxSpeed /= 2f;
-            Ball.Gravity /= 5;
-            Ball.MaxSpeed = MaxSpeed * 1.2f;
+            if (run == _runNumber)
+            {
+                MaxSpeed /= 2f;
+                Ball.Gravity /= 5;
+                Ball.MaxSpeed = MaxSpeed * 1.2f;
+            }
             Ball.MagnitudeMultiplier = 1.3f;
             // _maxSpeedChange stays doubled for one more second than the other changes.
             yield return new WaitForSeconds(1);
-            _maxSpeedChange /= 2f;
+            if (run == _runNumber)
+                _maxSpeedChange /= 2f;
 
         }
 
