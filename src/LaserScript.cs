@@ -4,7 +4,6 @@ using UnityEngine.UI;
 public class LaserScript : MonoBehaviour
 {
 
-    public LaserScript() { }
     /// <summary>
     /// Destroys the whole GameObject, not just this component, at the end of the frame.
     /// </summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class OpenMoreGames : MonoBehaviour
 {
-    public OpenMoreGames(){}
     /// <summary>
     /// Opens the developer's Google Play store page outside the app.
     /// </summary>

@@ -12,7 +12,6 @@ public class ScoreAchievement : MonoBehaviour, IAchievement {
     [SerializeField]
     private string _achievementCodeIOS;
 
-    public ScoreAchievement(){}
     public void ReportProgress()
     {
         // Percent of the target reached: best 250 of 1000 gives 25. _scoreToAchieve must be
