@@ -56,7 +56,7 @@ public static class SocialPlatformStatic {
         if(string.IsNullOrEmpty(Name))
             return;
         if (_authentificated)
-            Social.ReportProgress(Name, (double)progress, null);
+            Social.ReportProgress(Name, progress, null);
     }
 
     public static void ReportScore(long Num)

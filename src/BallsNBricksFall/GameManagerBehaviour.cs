@@ -712,7 +712,7 @@ namespace BallsNBricksFall
                 // The prefab must hold at least two TextMesh children. The second one shows the
                 // level number.
                 nextLevelParent.GetComponentsInChildren<TextMesh>()[1].text = _currentLevel.ToString();
-                nextLevelParent.transform.localPosition = new Vector3((ColumnCount / 2f - stepX * (float)0.6) * stepX + _cameraTransform.position.x, -(RowCount) * 1.18f * stepY + _cameraTransform.position.y, 0);
+                nextLevelParent.transform.localPosition = new Vector3((ColumnCount / 2f - stepX * 0.6f) * stepX + _cameraTransform.position.x, -(RowCount) * 1.18f * stepY + _cameraTransform.position.y, 0);
             }
         }
 
@@ -1154,7 +1154,7 @@ namespace BallsNBricksFall
             nextLevelParent = Instantiate(nextLevelPrefab);
             nextLevelParent.transform.SetParent(_gridContainer);
             nextLevelParent.GetComponentsInChildren<TextMesh>()[1].text = _currentLevel.ToString();
-            nextLevelParent.transform.localPosition = new Vector3((ColumnCount / 2f - stepX * (float)0.6) * stepX + _cameraTransform.position.x, (GetPositionFromModel(0, RowCount / 2).y));
+            nextLevelParent.transform.localPosition = new Vector3((ColumnCount / 2f - stepX * 0.6f) * stepX + _cameraTransform.position.x, (GetPositionFromModel(0, RowCount / 2).y));
         }
 
         /// <summary>
@@ -1397,7 +1397,7 @@ namespace BallsNBricksFall
             _gridContainer.position = new Vector3(_screenRect.xMin + shiftX, _screenRect.yMax - shiftY - spareTop);
 
             Vector2 horizontalWallSize = new Vector2(_screenRect.width + 1, 50);
-            Vector2 verticalWallSize = new Vector2((float)0.4, 8 * (_screenRect.height + 1));
+            Vector2 verticalWallSize = new Vector2(0.4f, 8 * (_screenRect.height + 1));
 
             var hudManager = FindObjectOfType<Canvas>().GetComponent<RectTransform>();
 
