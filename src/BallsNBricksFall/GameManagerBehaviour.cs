@@ -1165,8 +1165,7 @@ namespace BallsNBricksFall
             Camera camera = Camera.main;
             float height = 2 * camera.orthographicSize;
             float width = height * camera.aspect;
-            Rect rect = new Rect(camera.transform.position.x - width / 2, camera.transform.position.y - height / 2, width, height);
-            return rect;
+            return new Rect(camera.transform.position.x - width / 2, camera.transform.position.y - height / 2, width, height);
         }
 
         private const string _soundPref = "IsSoundOn";
@@ -1382,14 +1381,12 @@ namespace BallsNBricksFall
         {
             Camera camera = Camera.main;
             float height = 2 * camera.orthographicSize;
-            float width = height * camera.aspect;
 
             float visibleHeight = (RowCount + 1) * stepY;
 
             float spareHeight = height - visibleHeight;
 
             float spareTop = spareHeight * 0.5f;
-            float sparebottom = spareHeight * 0.5f;
 
             float shiftX = stepX / 2;
             float shiftY = stepY;
@@ -1458,16 +1455,12 @@ namespace BallsNBricksFall
         /// </summary>
         Vector3 GetPositionFromModel(float x, float y)
         {
-            Vector3 ret = new Vector3(x * stepX + _cameraTransform.position.x, -y * stepY + _cameraTransform.position.y);
-
-            return ret;
+            return new Vector3(x * stepX + _cameraTransform.position.x, -y * stepY + _cameraTransform.position.y);
         }
 
         Vector3 GetModelFromPosition(float x, float y)
         {
-            Vector3 ret = new Vector3((x - _cameraTransform.position.x) / stepX, -(y - _cameraTransform.position.y) / stepY);
-
-            return ret;
+            return new Vector3((x - _cameraTransform.position.x) / stepX, -(y - _cameraTransform.position.y) / stepY);
         }
 
 
