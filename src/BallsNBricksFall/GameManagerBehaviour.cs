@@ -595,14 +595,14 @@ namespace BallsNBricksFall
 
         private IEnumerator AchievementHandler()
         {
-            var Achs = AchievementParent.GetComponentsInChildren<IAchievement>();
+            var achievements = AchievementParent.GetComponentsInChildren<IAchievement>();
 
             while (true)
             {
                 yield return new WaitForSeconds(1);
-                for (int i = 0; i < Achs.Length; i++)
+                for (int i = 0; i < achievements.Length; i++)
                 {
-                    Achs[i].ReportProgress();
+                    achievements[i].ReportProgress();
                 }
             }
         }
@@ -870,27 +870,27 @@ namespace BallsNBricksFall
 
         private Vector2 KeyBoardControl(Ball ball)
         {
-            Vector2 temp = Vector2.zero;
+            Vector2 direction = Vector2.zero;
 
             if (Input.GetKey(KeyCode.LeftArrow))
             {
-                temp += Vector2.left;
+                direction += Vector2.left;
             }
 
             if (Input.GetKey(KeyCode.RightArrow))
             {
-                temp += Vector2.right;
+                direction += Vector2.right;
             }
 
             if (Input.GetKey(KeyCode.UpArrow))
             {
-                temp += Vector2.up;
+                direction += Vector2.up;
             }
             if (Input.GetKey(KeyCode.DownArrow))
             {
-                temp += Vector2.down;
+                direction += Vector2.down;
             }
-            return temp * _playerPower * Time.deltaTime;
+            return direction * _playerPower * Time.deltaTime;
         }
 
         /// <summary>
@@ -1396,13 +1396,13 @@ namespace BallsNBricksFall
             Vector2 horizontalWallSize = new Vector2(_screenRect.width + 1, 50);
             Vector2 verticalWallSize = new Vector2(0.4f, 8 * (_screenRect.height + 1));
 
-            var hudManager = FindObjectOfType<Canvas>().GetComponent<RectTransform>();
+            var canvas = FindObjectOfType<Canvas>().GetComponent<RectTransform>();
 
             // Converts the HUD height from canvas units to world units using its share of the
             // canvas height.
-            float hudHeight = _screenRect.height * (hudManager.Find("HUD").GetComponent<RectTransform>().rect.height / hudManager.rect.height);
-            StartButton.transform.position = new Vector3(0, _screenRect.height * (hudManager.Find("Screen_Start").Find("Button_Play").transform.localPosition.y / hudManager.rect.height));
-            StartButton.size = new Vector2(1, 1.15f * _screenRect.height * (hudManager.Find("Screen_Start").Find("Button_Play").GetComponent<RectTransform>().rect.height / hudManager.rect.height));
+            float hudHeight = _screenRect.height * (canvas.Find("HUD").GetComponent<RectTransform>().rect.height / canvas.rect.height);
+            StartButton.transform.position = new Vector3(0, _screenRect.height * (canvas.Find("Screen_Start").Find("Button_Play").transform.localPosition.y / canvas.rect.height));
+            StartButton.size = new Vector2(1, 1.15f * _screenRect.height * (canvas.Find("Screen_Start").Find("Button_Play").GetComponent<RectTransform>().rect.height / canvas.rect.height));
 
             TopWall.transform.position = new Vector3(0, _screenRect.yMax - hudHeight + horizontalWallSize.y / 2f, 0);
             TopWall.size = horizontalWallSize;
@@ -1502,31 +1502,31 @@ namespace BallsNBricksFall
         private void CreateLine()
         {
 
-            float temp, temp2;
+            float bound, roll;
 
             CellType[] created = new CellType[ColumnCount];
-            temp = _notBrickProbabilty;
+            bound = _notBrickProbabilty;
             //EMPTY OR PICKABLE
             for (int i = 0; i < ColumnCount; i++)
             {
-                temp2 = UnityEngine.Random.Range(0f, 1f);
+                roll = UnityEngine.Random.Range(0f, 1f);
                 // A column is open with the not-brick share. A second roll then picks empty or one
                 // of the power-ups by cumulative share. Those shares sum to 1, so one of them is
                 // normally hit.
-                if (temp2 < temp)
+                if (roll < bound)
                 {
-                    float temp3 = _emptyProbabilty;
-                    temp2 = UnityEngine.Random.Range(0f, 1f);
-                    if (temp2 < temp3)
+                    float openBound = _emptyProbabilty;
+                    roll = UnityEngine.Random.Range(0f, 1f);
+                    if (roll < openBound)
                     {
                         created[i] = CellType.Empty;
                         continue;
                     }
                     for (int j = 0; j < _powerUps.Length; j++)
                     {
-                        temp3 += _powerUps[j].NormalizedProbability;
+                        openBound += _powerUps[j].NormalizedProbability;
                         
-                        if (temp2 < temp3)
+                        if (roll < openBound)
                         {
                             CreatePickable(i, RowCount, _powerUps[j].Act.Invoke, _powerUps[j].Prefab);
                             created[i] = CellType.Pickable;
@@ -1556,7 +1556,7 @@ namespace BallsNBricksFall
             }
 
             //TRIANGLE
-            temp = temp + _triangleProbability;
+            bound = bound + _triangleProbability;
             for (int i = 0; i < ColumnCount; i++)
             {
                 if (created[i] == CellType.Null)
@@ -1567,8 +1567,8 @@ namespace BallsNBricksFall
                         // The roll starts at the lower bound, so the chance is the triangle share
                         // divided by (1 - lower bound). With the field defaults that is 0.333 /
                         // 0.733, about 45%.
-                        temp2 = UnityEngine.Random.Range(temp - _triangleProbability, 1f);
-                        if (temp2 < temp)
+                        roll = UnityEngine.Random.Range(bound - _triangleProbability, 1f);
+                        if (roll < bound)
                         {
                             if (i > 0 && (created[i - 1] == CellType.Empty || created[i - 1] == CellType.Pickable))
                             {
@@ -1597,15 +1597,15 @@ namespace BallsNBricksFall
             }
 
             //BRICK
-            temp = temp + _brickProbability;
+            bound = bound + _brickProbability;
             for (int i = 0; i < ColumnCount; i++)
             {
                 if (created[i] == CellType.Null)
                 {
-                    // All three shares sum to 1, so temp is about 1 here and nearly every column
+                    // All three shares sum to 1, so bound is about 1 here and nearly every column
                     // left becomes a brick.
-                    temp2 = UnityEngine.Random.Range(temp - _brickProbability, 1f);
-                    if (temp2 < temp)
+                    roll = UnityEngine.Random.Range(bound - _brickProbability, 1f);
+                    if (roll < bound)
                     {
                         CreateCell(brickPrefab, i, RowCount);
                         created[i] = CellType.Brick;
@@ -1757,17 +1757,17 @@ namespace BallsNBricksFall
             {
                 for (int i = 0; i < Balls.Count; i++)
                 {
-                    Vector3 temp = senderPos - Balls[i].transform.position;
+                    Vector3 toSender = senderPos - Balls[i].transform.position;
                     // A ball closer than one frame's step snaps onto the point so it does not
                     // overshoot.
-                    if (temp.magnitude < Time.deltaTime * 5f)
+                    if (toSender.magnitude < Time.deltaTime * 5f)
                     {
                         Balls[i].transform.position = senderPos;
                         
                     }
                     else
                     {
-                        Balls[i].transform.position += (temp.normalized * Time.deltaTime * 5f);
+                        Balls[i].transform.position += (toSender.normalized * Time.deltaTime * 5f);
                     }
 
                 }
