@@ -3,7 +3,7 @@
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
     /// <summary>
-    /// Two game scripts have `using UnityEngine.SocialPlatforms.GameCenter;` but call nothing in
+    /// Three game scripts have `using UnityEngine.SocialPlatforms.GameCenter;` but call nothing in
     /// it. A C# namespace exists only when a type is declared in it, so this one type is here so
     /// that those usings compile.
     /// </summary>
